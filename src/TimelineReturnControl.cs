@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.Playables;
+
+public class TimelineReturnControl : MonoBehaviour
+{
+    public PlayableDirector director;
+
+    private void OnEnable()
+    {
+        director.stopped += OnTimelineStopped;
+    }
+
+    private void OnDisable()
+    {
+        director.stopped -= OnTimelineStopped;
+    }
+
+    /// <summary>
+    /// Fires when the timeline ends or is stopped. The player is looked up by tag each time, and
+    /// nothing happens if no active object has it.
+    /// </summary>
+    private void OnTimelineStopped(PlayableDirector d)
+    {
+        var player = GameObject.FindGameObjectWithTag("Player");
+        if (player == null) return;
+
+        player.SetActive(true);
+        // ClickToMove is optional on the player. AllowMovement runs only when it is present.
+        player.GetComponent<ClickToMove>()?.AllowMovement();
+    }
+}
