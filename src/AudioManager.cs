@@ -2,6 +2,15 @@ using UnityEngine;
 using UnityEngine.Audio;
 using System.Collections.Generic;
 
+[System.Serializable]
+public class SceneMusic
+{
+    public string sceneName;
+    public AudioClip clip;
+    public float volume = 1f;
+    public float delay;
+}
+
 /// <summary>
 /// Persistent singleton with three AudioSources: looping music, overlapping one-shot effects, and
 /// one effect that is cut off after a time limit.

@@ -1,5 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public enum DialogueNodeType { Message, Choice, Outcome }
+
+public enum DialogueOutcome
+{
+    None, OpenShop, GetExtension, PayReduced, DebtReduced, PayDebt, Death, LoadCutscene
+}
 
 // ---------------------------------------------------------------
 // DialogueChoice
@@ -81,6 +89,8 @@ public class BanditDialogue : MonoBehaviour
 
     [Header("Built-in nodes  (used only when no asset assigned)")]
     public List<DialogueNode> nodes = new();
+
+    private InteractableObject talkingTo;
 
     void Awake()
     {
@@ -214,6 +224,56 @@ public class BanditDialogue : MonoBehaviour
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Wired to Pedro's InteractableObject.OnInteract in the Bandit scene: his talk starts at
+    /// "start", and its outcome is acted on when it ends.
+    /// </summary>
+    public void StartTalk(InteractableObject pedro)
+    {
+        talkingTo = pedro;
+        DialogueUIController.Instance.SetTypingSound(typingClip, typingPitch);
+        DialogueUIController.Instance.OnDialogueFinished += OnTalkFinished;
+        DialogueUIController.Instance.StartDialogue(this);
+    }
+
+    /// <summary>
+    /// PlayerStats has already applied the node's own effects, its debtMultiplier included, since
+    /// it listens from its Start. Every deal ends the week; Death ends the game.
+    /// </summary>
+    private void OnTalkFinished(DialogueOutcome outcome, DialogueNode node)
+    {
+        DialogueUIController.Instance.OnDialogueFinished -= OnTalkFinished;
+        talkingTo?.EndInteraction();
+
+        PlayerStats s = PlayerStats.Instance;
+        switch (outcome)
+        {
+            case DialogueOutcome.Death:
+                SceneManager.LoadScene("BadEnding");
+                return;
+            case DialogueOutcome.PayDebt:
+            case DialogueOutcome.DebtReduced:
+                s.money     -= s.weeklyQuota;
+                s.totalDebt -= s.weeklyQuota;
+                break;
+            case DialogueOutcome.PayReduced:
+                float paid = s.weeklyQuota * PerkManager.Instance.GetNegotiationFraction();
+                s.money     -= paid;
+                s.totalDebt  = (s.totalDebt - paid) * 1.02f;
+                break;
+            case DialogueOutcome.GetExtension:
+                break;
+            default:
+                return;
+        }
+
+        s.weekNumber++;
+        s.weeklyQuota     += s.quotaGrowthPerWeek;
+        s.daysUntilBandits = 7;
+        s.banditsPending   = false;
+        SceneManager.LoadScene(s.totalDebt <= 0f ? "GoodEnding" : "House");
     }
 
     public DialogueNode GetNode(string id)

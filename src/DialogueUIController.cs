@@ -439,6 +439,11 @@ public class DialogueUIController : MonoBehaviour
     }
 }
 
+public interface IDialogueSource
+{
+    DialogueNode GetNode(string id);
+}
+
 // ─── Standalone inline source — no MonoBehaviour required ──
 
 public class InlineDialogueSource : IDialogueSource

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum FuneralNPCType { Uncle, UnclesWife, Priest, MumsSister, Coffin, Neighbour }
+
 /// <summary>
 /// Awake rebuilds NPCDialogue from code, so both components must exist on the same object.
 /// </summary>

@@ -18,6 +18,26 @@ public class UpgradeLevel
     }
 }
 
+public enum UpgradeType { Bed, Fridge, TV, Plant, Painting, Humidifier }
+
+/// <summary>
+/// One upgradeable home object; currentLevel 0 means not bought, level 1 is levels[0].
+/// </summary>
+[System.Serializable]
+public class HomeUpgrade
+{
+    public UpgradeType upgradeType;
+    public string displayName;
+    public int currentLevel;
+    public List<UpgradeLevel> levels = new List<UpgradeLevel>();
+
+    public bool IsMaxLevel => currentLevel >= levels.Count;
+
+    public UpgradeLevel GetNextLevel() => IsMaxLevel ? null : levels[currentLevel];
+
+    public float GetCurrentBonus() => currentLevel > 0 ? levels[currentLevel - 1].bonusValue : 0f;
+}
+
 public class HomeUpgradeManager : MonoBehaviour
 {
     public static HomeUpgradeManager Instance;

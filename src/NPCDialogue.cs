@@ -62,6 +62,24 @@ public class NPCDialogue : MonoBehaviour
         return null;
     }
 
+    /// <summary>
+    /// Wired to this NPC's InteractableObject.OnInteract. A new adapter picks the day's lines each
+    /// time, as TimelineDialogueTrigger does; the interaction ends when the talk finishes.
+    /// </summary>
+    public void StartDialogue()
+    {
+        var adapter = new NPCDialogueAdapter(this);
+        DialogueUIController.Instance.SetTypingSound(typingClip, typingPitch);
+        DialogueUIController.Instance.OnDialogueFinished += OnDialogueFinished;
+        DialogueUIController.Instance.StartDialogueWithAdapter(adapter, adapter.activeStartNodeId);
+    }
+
+    private void OnDialogueFinished(DialogueOutcome outcome, DialogueNode node)
+    {
+        DialogueUIController.Instance.OnDialogueFinished -= OnDialogueFinished;
+        GetComponent<InteractableObject>()?.EndInteraction();
+    }
+
     // Called by the adapter — returns the node for the given id
     public DialogueNode GetNode(string id) => nodes.Find(n => n.id == id);
 

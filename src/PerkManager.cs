@@ -3,6 +3,18 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
+/// Saves store these as integers, so the order follows InitializePerks and must not change.
+/// </summary>
+public enum PerkType
+{
+    BasicBudget, AdvancedBudget, MasterBudget,
+    BasicNegotiation, AdvancedNegotiation, MasterNegotiation,
+    BasicInvesting, AdvancedInvesting, MasterInvesting,
+    BasicTimeManagement, AdvancedTimeManagement, MasterTimeManagement,
+    BasicSaving, AdvancedSaving, MasterSaving
+}
+
+/// <summary>
 /// Static data for one perk; requirements must be unlocked first, and bonusValue records the tier's
 /// number for reference only.
 /// </summary>

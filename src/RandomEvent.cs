@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
+public enum EventCategory { Financial, Bandits, Health, Social, Work }
+
 /// <summary>
 /// One selectable answer to an event. Effects are deltas added to the player's stats; zero leaves a
 /// stat unchanged, positive debtEffect increases debt.
