@@ -53,7 +53,9 @@ public class Host
             case "press":
                 int nth = 1;
                 if (words.Length > 2 && int.TryParse(words[^1], out int n)) { nth = n; rest = string.Join(" ", words[1..^1]); }
-                // As in the engine, a fault in a click handler is logged and the game goes on.
+                // As in the engine, UI input comes after the frame's Start calls, and a fault in a
+                // click handler is logged while the game goes on.
+                Frames(1);
                 try { Press(rest, nth); }
                 catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
                 Frames(1);

@@ -102,7 +102,7 @@ public static class Scenes
     /// </summary>
     private static Transform ListPanel(Transform canvas, string name, out Transform content, out Button close)
     {
-        Transform panel = Obj(name, canvas).transform;
+        Transform panel = Hidden(Obj(name, canvas)).transform;
         Text(panel, "Title", name);
         content = Obj(name + " rows", panel).transform;
         close = Btn(panel, "Close");
@@ -121,7 +121,7 @@ public static class Scenes
 
         var audio = Add<AudioManager>("AudioManager");
         foreach (FieldInfo f in typeof(AudioManager).GetFields())
-            if (f.FieldType == typeof(AudioClip)) f.SetValue(audio, new AudioClip(f.Name));
+            if (f.FieldType == typeof(AudioClip)) f.SetValue(audio, new AudioClip(f.Name, f.Name.StartsWith("travel") ? 5f : 1f));
         audio.sceneMusic.Add(new SceneMusic { sceneName = "Menu", clip = new AudioClip("menu theme", 60f) });
         audio.sceneMusic.Add(new SceneMusic { sceneName = "House", clip = new AudioClip("house theme", 60f), volume = 0.8f, delay = 1f });
         audio.silentScenes.AddRange(new[] { "Funeral", "BadEnding" });
@@ -354,6 +354,8 @@ public static class Scenes
         row.buyButton = Btn(row.transform, "Buy");
         InteractableObject counter = Thing("Counter", -3, 2);
         counter.OnInteract.AddListener(() => shop.OpenShop(counter));
+        InteractableObject door = Thing("Door", 0, -5);
+        door.OnInteract.AddListener(() => map.OpenMap(door));
 
         Npc("Shop worker", 3, 2).gameObject.AddComponent<UpgradeShopNPCSetup>();
         var upgrades = Add<UpgradeShopController>("UpgradeShopController");

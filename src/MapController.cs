@@ -35,11 +35,24 @@ public class MapController : MonoBehaviour
         else { Destroy(gameObject); return; }
 
         RandomEventData.OnBanditEscortConfirmed += GoWithBandits;
+        SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     void OnDestroy()
     {
-        if (Instance == this) RandomEventData.OnBanditEscortConfirmed -= GoWithBandits;
+        if (Instance != this) return;
+        RandomEventData.OnBanditEscortConfirmed -= GoWithBandits;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    /// <summary>
+    /// However the scene changed (a travel, Continue, the bandits, a debug key), the place whose
+    /// scene it is becomes the current one.
+    /// </summary>
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        foreach (MapLocation place in FindObjectsOfType<MapLocation>(true))
+            if (place.locationData.sceneName == scene.name) currentLocation = place.locationData.locationName;
     }
 
     void Start()
