@@ -50,18 +50,27 @@ public class PlayerPersist : MonoBehaviour
         var spawn = GameObject.FindGameObjectWithTag("SpawnPoint");
         if (spawn == null) return;
 
+        // A continued game puts the player back where it was saved rather than on the spawn.
+        Vector3 place = spawn.transform.position;
+        SaveSystem save = SaveSystem.Instance;
+        if (save != null && save.restorePosition && save.currentData.sceneName == scene.name)
+        {
+            place = new Vector3(save.currentData.playerX, save.currentData.playerY, 0f);
+            save.restorePosition = false;
+        }
+
         var clickMove = GetComponent<ClickToMove>();
         if (clickMove != null)
         {
             // Snaps the spawn to the grid and resets currentTile, since the path search starts
             // from currentTile.
-            clickMove.currentTile = clickMove.WorldToTile(spawn.transform.position);
+            clickMove.currentTile = clickMove.WorldToTile(place);
             transform.position = clickMove.TileToWorld(clickMove.currentTile);
             clickMove.AllowMovement();
         }
         else
         {
-            transform.position = spawn.transform.position;
+            transform.position = place;
         }
     }
 }

@@ -56,6 +56,10 @@ public class SaveSystem : MonoBehaviour
 {
     public static SaveSystem Instance;
     public GameData currentData = new GameData();
+    /// <summary>
+    /// Set by Load: when the saved scene loads, the player goes back to the saved position.
+    /// </summary>
+    public bool restorePosition;
     private string savePath;
 
     void Awake()
@@ -145,6 +149,7 @@ public class SaveSystem : MonoBehaviour
         // Outside the try, so malformed JSON throws to the caller. This replaces currentData, and
         // fields missing from the file take default values.
         currentData = JsonUtility.FromJson<GameData>(json);
+        restorePosition = true;
 
         if (PlayerStats.Instance   != null) PlayerStats.Instance.LoadStats(currentData);
         if (HomeUpgradeManager.Instance != null) HomeUpgradeManager.Instance.LoadUpgrades(currentData);

@@ -103,6 +103,7 @@ public class MenuTests
 
         Game.Play("press Continue", save: save);
         Assert.Equal("Shop", SceneManager.GetActiveScene().name);
+        Assert.Equal(new Vector3(1f, 1f, 0f), PlayerPersist.Instance.transform.position);
         Assert.Equal(35f, PlayerStats.Instance.money);
         Assert.Equal(1, HomeUpgradeManager.Instance.GetUpgrade(UpgradeType.Plant).currentLevel);
         Assert.Equal(3, PerkManager.Instance.unlockedPerks.Count);
