@@ -47,7 +47,7 @@ public class MapController : MonoBehaviour
 
     /// <summary>
     /// However the scene changed (a travel, Continue, the bandits, a debug key), the place whose
-    /// scene it is becomes the current one.
+    /// scene it is becomes currentLocation.
     /// </summary>
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
@@ -126,7 +126,6 @@ public class MapController : MonoBehaviour
             audio.PlaySFXCapped(type == "walk" ? audio.travelWalk : type == "bike" ? audio.travelBike
                               : type == "bus" ? audio.travelBus : audio.travelTaxi);
 
-        currentLocation = selected.locationName;
         string scene = selected.sceneName;
         CloseMap();
         SceneManager.LoadScene(scene);

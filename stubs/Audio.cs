@@ -17,7 +17,7 @@ namespace UnityEngine
         }
     }
 
-    // Playback follows game time (Time.time): a non-looping clip ends after its length.
+    // Playback follows game time: a non-looping clip ends after its length.
     public class AudioSource : Behaviour
     {
         bool playing;
@@ -30,9 +30,8 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-        // Stand-in: the last clip given to PlayOneShot, and how many one-shots were played.
+        // Stand-in: the last clip given to PlayOneShot.
         public AudioClip lastOneShot;
-        public int oneShotCount;
 
         public bool isPlaying
         {
@@ -59,7 +58,6 @@ namespace UnityEngine
         {
             if (clip == null) return;
             lastOneShot = clip;
-            oneShotCount++;
         }
 
         internal override void Hook(Callback cb)
@@ -79,14 +77,7 @@ namespace UnityEngine.Audio
 
     public class AudioMixer : Object
     {
-        readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
-
-        // Stand-in constructor: a mixer with groups of these names.
-        public AudioMixer(string name, params string[] groupNames)
-        {
-            this.name = name;
-            foreach (string g in groupNames) groups.Add(new AudioMixerGroup(g));
-        }
+        internal readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
 
         // Groups whose name contains the text.
         public AudioMixerGroup[] FindMatchingGroups(string subPath) =>

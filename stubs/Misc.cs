@@ -16,8 +16,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float time => (float)now;
-        public static float unscaledTime => (float)unscaledNow;
 
         internal static void Reset()
         {

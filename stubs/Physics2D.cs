@@ -58,28 +58,6 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
-
-        internal override Vector2 Extents => new Vector2(radius, radius);
-
-        internal override bool Contains(Vector2 p) => (p - Center).magnitude <= radius;
-
-        internal override bool OverlapsBox(Vector2 center, Vector2 half)
-        {
-            Vector2 c = Center;
-            Vector2 nearest = new Vector2(Mathf.Clamp(c.x, center.x - half.x, center.x + half.x), Mathf.Clamp(c.y, center.y - half.y, center.y + half.y));
-            return (c - nearest).magnitude < radius;
-        }
-
-        public override Vector2 ClosestPoint(Vector2 position)
-        {
-            Vector2 d = position - Center;
-            return d.magnitude <= radius ? position : Center + d.normalized * radius;
-        }
-    }
-
     // Queries see enabled colliders on active objects, in creation order.
     public static class Physics2D
     {

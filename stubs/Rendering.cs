@@ -66,16 +66,13 @@ namespace UnityEngine
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        string lastTrigger;
 
         public AnimatorUpdateMode updateMode { get; set; }
-        // Stand-in: the last trigger set.
-        public string lastTrigger { get; private set; }
 
         public void SetTrigger(string name) => lastTrigger = name;
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetInteger(string name, int value) => ints[name] = value;
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
     }
 
     // Drawing is a no-op here.

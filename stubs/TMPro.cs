@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not Unity itself): TextMesh Pro text and dropdown components.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -16,15 +15,8 @@ namespace TMPro
 
     public class TMP_Dropdown : MonoBehaviour
     {
-        public class OptionData
-        {
-            public string text { get; set; }
-            public OptionData(string text) { this.text = text; }
-        }
-
         int current;
 
-        public List<OptionData> options { get; set; } = new List<OptionData>();
         public UnityEvent<int> onValueChanged { get; set; } = new UnityEvent<int>();
 
         // A change fires onValueChanged.

@@ -21,7 +21,7 @@ public class HomeTests
         Assert.Equal(new Vector3(4, 0, 0), PlayerAt);
 
         output = Game.Play("click -4 2\nwait 4\nshow", "House");
-        Assert.Equal(1f, Mathf.Max(Mathf.Abs(PlayerAt.x + 4), Mathf.Abs(PlayerAt.y - 2)));
+        Assert.Equal(1f, System.Math.Max(Mathf.Abs(PlayerAt.x + 4), Mathf.Abs(PlayerAt.y - 2)));
         Assert.Contains("text: Fridge", output);
     }
 
