@@ -76,6 +76,8 @@ public class AudioManager : MonoBehaviour
     private AudioSource _music;
     private AudioSource _sfx;
     private AudioSource _sfxCapped;
+    private Coroutine _musicDelay;
+    private Coroutine _capTimer;
 
     void Awake()
     {
@@ -108,11 +110,14 @@ public class AudioManager : MonoBehaviour
         if (groups.Length > 0) src.outputAudioMixerGroup = groups[0];
     }
 
-    void OnEnable() => UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
+    // Only the kept instance listens; a copy destroyed in Awake has no music source.
+    void OnEnable() { if (Instance == this) UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded; }
     void OnDisable() => UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
 
     void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
     {
+        // Music still waiting on the last scene's delay does not start in this one.
+        if (_musicDelay != null) StopCoroutine(_musicDelay);
         // Silent scenes win over a sceneMusic entry with the same name.
         if (silentScenes.Contains(scene.name))
         {
@@ -121,7 +126,7 @@ public class AudioManager : MonoBehaviour
         }
         // The first matching entry is used. Scenes with no entry leave the current music playing.
         var entry = sceneMusic.Find(e => e.sceneName == scene.name);
-        if (entry != null) StartCoroutine(PlayMusicDelayed(entry));
+        if (entry != null) _musicDelay = StartCoroutine(PlayMusicDelayed(entry));
     }
 
     System.Collections.IEnumerator PlayMusicDelayed(SceneMusic entry)
@@ -151,13 +156,13 @@ public class AudioManager : MonoBehaviour
     public void PlaySFXCapped(AudioClip clip, float maxDuration = 2f, float volume = 1f)
     {
         if (clip == null) return;
-        // A new capped clip cuts off the previous one. Earlier StopAfter coroutines keep running,
-        // so one of them can stop the new clip before its own maxDuration.
+        // A new capped clip cuts off the previous one, and the previous clip's timer with it.
+        if (_capTimer != null) StopCoroutine(_capTimer);
         _sfxCapped.Stop();
         _sfxCapped.clip = clip;
         _sfxCapped.volume = volume;
         _sfxCapped.Play();
-        StartCoroutine(StopAfter(_sfxCapped, maxDuration));
+        _capTimer = StartCoroutine(StopAfter(_sfxCapped, maxDuration));
     }
 
     System.Collections.IEnumerator StopAfter(AudioSource src, float delay)

@@ -50,7 +50,8 @@ public class ClickToMove : MonoBehaviour
         movementAllowed = false;
         pathQueue.Clear();
         pendingInteractable = null;
-        if (moveCoroutine != null) { StopCoroutine(moveCoroutine); moveCoroutine = null; }
+        // All coroutines, so the step under way stops too and cannot leave currentTile behind.
+        if (moveCoroutine != null) { StopAllCoroutines(); moveCoroutine = null; }
         isMoving = false;
         SetIdleAnimation();
     }
@@ -207,14 +208,16 @@ public class ClickToMove : MonoBehaviour
 
         while (pathQueue.Count > 0)
         {
-            // StopMovement halts the walk after the current tile finishes, not mid-step.
+            // A cleared movementAllowed halts the walk after the current tile finishes; StopMovement
+            // halts it mid-step.
             if (!movementAllowed) break;
 
             Vector2Int nextTile = pathQueue.Dequeue();
 
             // Re-checks each tile before stepping, since colliders may have moved since the path
-            // was planned; the walk stops but the pending interaction below still fires.
-            if (IsBlockedByCollider(nextTile)) { pathQueue.Clear(); break; }
+            // was planned; the walk stops and the pending interaction is dropped, as the player
+            // did not reach the object.
+            if (IsBlockedByCollider(nextTile)) { pathQueue.Clear(); pendingInteractable = null; break; }
             yield return StartCoroutine(MoveToTile(nextTile));
             // currentTile changes only after the step completes, so during a step it still names
             // the tile being left.

@@ -165,8 +165,8 @@ public class DialogueUIController : MonoBehaviour
 
     public void CloseDialogue()
     {
-        // Only the typing coroutine is stopped here. A DelayedFinish that is already waiting still
-        // runs and calls CloseDialogue again.
+        // This stops the typing, or a DelayedFinish still waiting, so a closed dialogue's outcome
+        // does not fire later into another one.
         if (typingCoroutine != null) StopCoroutine(typingCoroutine);
         dialoguePanel.SetActive(false);
         choicesPanel.SetActive(false);
@@ -368,7 +368,8 @@ public class DialogueUIController : MonoBehaviour
     void OnOutcomeDone(DialogueNode node)
     {
         // outcomeDelay lets the last line stay readable before the window closes.
-        StartCoroutine(DelayedFinish(node, node.outcomeDelay));
+        // Kept as the typing coroutine, so closing or starting a dialogue stops it.
+        typingCoroutine = StartCoroutine(DelayedFinish(node, node.outcomeDelay));
     }
 
     IEnumerator DelayedFinish(DialogueNode node, float delay)

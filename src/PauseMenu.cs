@@ -127,7 +127,9 @@ public class PauseMenu : MonoBehaviour
         if (SettingsMenu.Instance != null)
             SettingsMenu.Instance.CloseSettings();
 
-        pausePanel.SetActive(true);
+        // The pause panel comes back only when the game is paused, not after settings opened
+        // from outside the pause menu.
+        pausePanel.SetActive(isPaused);
     }
 
     /// <summary>
@@ -140,6 +142,8 @@ public class PauseMenu : MonoBehaviour
         isPaused = false;
         Time.timeScale = 1f;
 
+        // This object outlives scenes, so the player it was given may be gone; look it up again.
+        if (playerTransform == null) playerTransform = GameObject.FindGameObjectWithTag("Player")?.transform;
         SaveSystem.Instance?.Save(playerTransform);
         SceneManager.LoadScene(mainMenuSceneName);
     }
@@ -149,6 +153,7 @@ public class PauseMenu : MonoBehaviour
         // Time is reset and the game saved before quitting, so progress is kept even when quitting
         // straight from the pause menu.
         Time.timeScale = 1f;
+        if (playerTransform == null) playerTransform = GameObject.FindGameObjectWithTag("Player")?.transform;
         SaveSystem.Instance?.Save(playerTransform);
         Application.Quit();
     }

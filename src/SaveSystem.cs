@@ -136,19 +136,23 @@ public class SaveSystem : MonoBehaviour
         }
 
         string json;
+        GameData data;
         try
         {
             json = File.ReadAllText(savePath);
+            // Damaged JSON fails the load like an unreadable file. Fields missing from the file
+            // take default values.
+            data = JsonUtility.FromJson<GameData>(json);
         }
         catch (System.Exception e)
         {
             Debug.LogError("Load failed: " + e.Message);
             return false;
         }
+        // An empty file parses to no data; currentData is kept.
+        if (data == null) return false;
 
-        // Outside the try, so malformed JSON throws to the caller. This replaces currentData, and
-        // fields missing from the file take default values.
-        currentData = JsonUtility.FromJson<GameData>(json);
+        currentData = data;
         restorePosition = true;
 
         if (PlayerStats.Instance   != null) PlayerStats.Instance.LoadStats(currentData);

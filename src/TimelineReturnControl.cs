@@ -16,12 +16,13 @@ public class TimelineReturnControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires when the timeline ends or is stopped. The player is looked up by tag each time, and
-    /// nothing happens if no active object has it.
+    /// Fires when the timeline ends or is stopped. The player is looked up by tag each time; the
+    /// tag lookup skips inactive objects, so a player hidden for the cutscene is the kept one.
     /// </summary>
     private void OnTimelineStopped(PlayableDirector d)
     {
         var player = GameObject.FindGameObjectWithTag("Player");
+        if (player == null && PlayerPersist.Instance != null) player = PlayerPersist.Instance.gameObject;
         if (player == null) return;
 
         player.SetActive(true);

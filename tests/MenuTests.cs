@@ -65,6 +65,9 @@ public class MenuTests
         Game.Play("key Escape\nkey Escape", "House");
         Assert.Equal(1f, Time.timeScale);
 
+        // Settings opened from the main menu: Escape closes them and shows no pause panel.
+        Assert.DoesNotContain("text: Paused", Game.Play("press Settings\nkey Escape\nshow"));
+
         Game.Play("key Escape\npress Quit", "House");
         Assert.True(File.Exists(Game.SavePath));
         Assert.True(Application.quitRequested);
@@ -120,6 +123,13 @@ public class MenuTests
         Assert.Contains("audio: house theme playing, volume 0.8", shows[2]);
         Assert.Contains("audio: travelWalk playing", shows[3]);
         Assert.Contains("audio: travelWalk stopped", shows[4]);
+
+        // Leaving before the house music's delay ends keeps it out of the next scene, and a second
+        // trip's effect plays on past the first trip's time limit.
+        Assert.DoesNotContain("audio: house theme", Game.Play("key F7\nwait 2\nshow", "House"));
+        Random.InitState(0);
+        Assert.Contains("audio: travelBike playing", Game.Play("click 0 -5\nwait 2\npress Shop\npress Walk\n" +
+            "click 0 -5\nwait 1.2\npress House\npress Bike\nwait 1.5\nshow", "House"));
 
         string output = Game.Play("press Continue\nshow", save: Game.Save("Funeral"));
         Assert.Contains("audio: menu theme stopped", output);
