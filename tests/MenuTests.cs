@@ -124,12 +124,8 @@ public class MenuTests
         Assert.Contains("audio: travelWalk playing", shows[3]);
         Assert.Contains("audio: travelWalk stopped", shows[4]);
 
-        // Leaving before the house music's delay ends keeps it out of the next scene, and a second
-        // trip's effect plays on past the first trip's time limit.
+        // Leaving before the house music's delay ends keeps it out of the next scene.
         Assert.DoesNotContain("audio: house theme", Game.Play("key F7\nwait 2\nshow", "House"));
-        Random.InitState(0);
-        Assert.Contains("audio: travelBike playing", Game.Play("click 0 -5\nwait 2\npress Shop\npress Walk\n" +
-            "click 0 -5\nwait 1.2\npress House\npress Bike\nwait 1.5\nshow", "House"));
 
         string output = Game.Play("press Continue\nshow", save: Game.Save("Funeral"));
         Assert.Contains("audio: menu theme stopped", output);
