@@ -16,8 +16,8 @@ public class TimelineReturnControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires when the timeline ends or is stopped. The player is looked up by tag each time; the
-    /// tag lookup skips inactive objects, so a player hidden for the cutscene is the kept one.
+    /// Fires when the timeline ends or is stopped. The player is looked up by tag each time; as
+    /// that skips inactive objects, a player hidden for the cutscene is found as PlayerPersist's.
     /// </summary>
     private void OnTimelineStopped(PlayableDirector d)
     {
