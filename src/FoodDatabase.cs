@@ -9,7 +9,7 @@ public class FoodDatabase : MonoBehaviour
 {
     public static FoodDatabase Instance;
 
-    public UnityEngine.Sprite[] foodSprites;
+    public Sprite[] foodSprites;
     public List<FoodItem> allFood = new List<FoodItem>();
 
     void Awake()
@@ -58,7 +58,7 @@ public class FoodDatabase : MonoBehaviour
 public class FoodItem
 {
     public string foodName;
-    public UnityEngine.Sprite icon;
+    public Sprite icon;
     public float foodRestore;
     public float energyRestore;
     public float joyRestore;

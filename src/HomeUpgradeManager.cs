@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 [System.Serializable]
 public class UpgradeLevel
@@ -196,9 +197,7 @@ public class HomeUpgradeManager : MonoBehaviour
     {
         // Levels are saved by list position, not by type, so reordering InitializeUpgrades makes
         // old saves load into the wrong upgrades.
-        data.upgradelevels = System.Linq.Enumerable.ToArray(
-            System.Linq.Enumerable.Select(upgrades,
-            u => u.currentLevel));
+        data.upgradelevels = upgrades.Select(u => u.currentLevel).ToArray();
     }
 
     public void LoadUpgrades(GameData data)
