@@ -26,17 +26,17 @@ public class ButchDialogue : MonoBehaviour
         List<DialogueNode> n = new List<DialogueNode>();
         // Each node points to the next by id, so these strings have to match exactly. The chain
         // ends at "end", an Outcome node with no nextNodeId.
-        M(n, "start", "Butch", "...", "b1");
-        M(n, "b1",    "Butch", "You're back.", "b2");
-        M(n, "b2",    "Butch", "Good.", "b3");
-        M(n, "b3",    "Butch", "Pedro's been patient. I haven't.", "b4");
-        M(n, "b4",    "Butch", "Pay up. Don't make him ask twice.", "end");
-        O(n, "end",   "Butch", "...", DialogueOutcome.None);
+        AddMessage(n, "start", "Butch", "...", "b1");
+        AddMessage(n, "b1",    "Butch", "You're back.", "b2");
+        AddMessage(n, "b2",    "Butch", "Good.", "b3");
+        AddMessage(n, "b3",    "Butch", "Pedro's been patient. I haven't.", "b4");
+        AddMessage(n, "b4",    "Butch", "Pay up. Don't make him ask twice.", "end");
+        AddOutcome(n, "end",   "Butch", "...", DialogueOutcome.None);
         return n;
     }
 
-    private static void M(List<DialogueNode> list, string id, string speaker,
-                          string text, string next)
+    private static void AddMessage(List<DialogueNode> list, string id, string speaker,
+                                   string text, string next)
     {
         list.Add(new DialogueNode {
             id = id, speakerName = speaker, text = text,
@@ -47,8 +47,8 @@ public class ButchDialogue : MonoBehaviour
     /// <summary>
     /// Outcome nodes end the conversation and carry an outcome in place of a next id.
     /// </summary>
-    private static void O(List<DialogueNode> list, string id, string speaker,
-                          string text, DialogueOutcome outcome)
+    private static void AddOutcome(List<DialogueNode> list, string id, string speaker,
+                                   string text, DialogueOutcome outcome)
     {
         list.Add(new DialogueNode {
             id = id, speakerName = speaker, text = text,

@@ -30,31 +30,31 @@ public class HartDialogue : MonoBehaviour
 
         List<DialogueNode> n = new List<DialogueNode>();
 
-        M(n, "start", "Hart", "Hey, look who showed up! Our favourite client.", "w1");
+        AddMessage(n, "start", "Hart", "Hey, look who showed up! Our favourite client.", "w1");
         // F0 rounds to whole numbers, for example a debt of 1234.6 shows as "1235$".
-        M(n, "w1", "Hart", $"Still owe {debt:F0}$. That's almost impressive.", "w2");
-        M(n, "w2", "Hart", "Most people at your level have already... relocated.", "w3");
+        AddMessage(n, "w1", "Hart", $"Still owe {debt:F0}$. That's almost impressive.", "w2");
+        AddMessage(n, "w2", "Hart", "Most people at your level have already... relocated.", "w3");
 
         // Reacción al dinero actual del jugador
         if (money < 100f)
         {
-            M(n, "w3", "Hart", $"What's that in your pocket — {money:F0}$? Ha.", "w4");
-            M(n, "w4", "Hart", "Don't worry. Pedro has a great sense of humour.", "w5");
-            M(n, "w5", "Hart", "Well. Sometimes.", "end");
+            AddMessage(n, "w3", "Hart", $"What's that in your pocket — {money:F0}$? Ha.", "w4");
+            AddMessage(n, "w4", "Hart", "Don't worry. Pedro has a great sense of humour.", "w5");
+            AddMessage(n, "w5", "Hart", "Well. Sometimes.", "end");
         }
         else
         {
-            M(n, "w3", "Hart", "Pedro's in a good mood today. Relatively speaking.", "w4");
-            M(n, "w4", "Hart", "Don't push it.", "end");
+            AddMessage(n, "w3", "Hart", "Pedro's in a good mood today. Relatively speaking.", "w4");
+            AddMessage(n, "w4", "Hart", "Don't push it.", "end");
         }
 
         // This is the shared terminal node for both branches, with no follow-up node.
-        O(n, "end", "Hart", "*grins*", DialogueOutcome.None);
+        AddOutcome(n, "end", "Hart", "*grins*", DialogueOutcome.None);
         return n;
     }
 
-    private static void M(List<DialogueNode> list, string id, string speaker,
-                          string text, string next)
+    private static void AddMessage(List<DialogueNode> list, string id, string speaker,
+                                   string text, string next)
     {
         list.Add(new DialogueNode {
             id = id, speakerName = speaker, text = text,
@@ -62,8 +62,8 @@ public class HartDialogue : MonoBehaviour
         });
     }
 
-    private static void O(List<DialogueNode> list, string id, string speaker,
-                          string text, DialogueOutcome outcome)
+    private static void AddOutcome(List<DialogueNode> list, string id, string speaker,
+                                   string text, DialogueOutcome outcome)
     {
         list.Add(new DialogueNode {
             id = id, speakerName = speaker, text = text,
