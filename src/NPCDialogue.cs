@@ -128,8 +128,8 @@ public class NPCDialogue : MonoBehaviour
         };
 
         // Each tuple becomes one button in ShowChoices, in the order given.
-        foreach (var (ct, cn) in choices)
-            node.choices.Add(new DialogueChoice { text = ct, nextNodeId = cn });
+        foreach (var (choiceText, nextId) in choices)
+            node.choices.Add(new DialogueChoice { text = choiceText, nextNodeId = nextId });
 
         nodes.Add(node);
     }
