@@ -68,7 +68,7 @@ public class FoodUIItem : MonoBehaviour
         if (PlayerStats.Instance == null) return;
         if (FoodInventory.Instance == null) return;
 
-        AudioManager.Instance?.PlaySFX(AudioManager.Instance?.fridgeEat);
+        AudioManager.Instance?.PlaySFX(AudioManager.Instance.fridgeEat);
 
         float mul = GetFoodMultiplier();
         PlayerStats.Instance.AddFood(foodItem.foodRestore * mul);
